@@ -20,6 +20,7 @@ public class RayExplosive : MonoBehaviour
 
 	public virtual IEnumerator Start()
 	{
+		gameObject.AddComponent(typeof(AudioSource));
 		// Timed types (frag, smoke and others) wait timer seconds and then explode; mines and
 		// impact charges skip the wait and never explode from this coroutine.
 		if ( Mode != nadeType.proxMine && Mode != nadeType.remoteMine && Mode != nadeType.Impact ) {
@@ -28,7 +29,6 @@ public class RayExplosive : MonoBehaviour
 		}
 		// An impact charge that never touches anything still explodes after timeCap seconds.
 		if (Mode == nadeType.Impact) StartCoroutine(TimeCap());
-		gameObject.AddComponent(typeof(AudioSource));
 	}
 
 	public virtual void Update()

@@ -11,7 +11,7 @@ public class RayGunAnimator : MonoBehaviour
 
 	public virtual void Start()
 	{
-		GetComponent ( "GunBobber" );
+		gunBobber = (GunBobber) GetComponent ( "GunBobber" );
 	}
 
 	public virtual void Stab( float speed )
@@ -32,9 +32,9 @@ public class RayGunAnimator : MonoBehaviour
 		if ( animation.GetClip ( "reload" ) ) {
 			gunBobber.enabled = false;
 			animation.Play ( "reload" );
-			// The gun bobber stays off for the clip's current time value and is turned back on
-			// after that wait.
-			yield return new WaitForSeconds ( animation[ "reload" ].time );
+			// The gun bobber stays off for the clip's length and is turned back on after that
+			// wait.
+			yield return new WaitForSeconds ( animation[ "reload" ].length );
 			gunBobber.enabled = true;
 		}
 	}

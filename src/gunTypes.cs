@@ -1,0 +1,5 @@
+public enum gunTypes {
+	single,
+	auto,
+	burst
+}

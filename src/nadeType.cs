@@ -1,0 +1,7 @@
+public enum nadeType {
+	frag,
+	smoke,
+	proxMine,
+	remoteMine,
+	Impact
+}
