@@ -27,9 +27,9 @@ public class Scene {
 		camera.AddComponent<RayCrossHair>();
 		GameObject smoke = Make("Smoke", null, 0, 0, 0);
 		
-		GameObject gun = Make("Gun", camera.transform, 0.25f, -0.2f, 0.3f);
+		GameObject gun = Make("Gun", camera.transform, 0.25f, 0, 0.3f);
 		Gun = gun.AddComponent<RayGunShoot>();
-		gun.AddComponent<GunPoser>().poses = new[] { new Vector3(0.25f, -0.2f, 0.3f), new Vector3(0.25f, -1, 0.3f) };
+		gun.AddComponent<GunPoser>().poses = new[] { new Vector3(0.25f, 0, 0.3f), new Vector3(0.25f, -1, 0.3f) };
 		Gun.Modes = new[] { gunTypes.single, gunTypes.auto, gunTypes.burst };
 		Gun.CanSwitch = true;
 		Gun.animatedRelaod = true;
