@@ -158,7 +158,7 @@ public class Scene {
 				weapon.SendMessage(line == "pause" ? "Paused" : "UnPause", null, SendMessageOptions.DontRequireReceiver);
 		else if (word[0] == "ammo" && word.Length == 2)
 			Gun.Ammo(int.Parse(word[1]));
-		else if (word[0] == "move" && word.Length == 5)
+		else if (word[0] == "move" && word.Length == 5 && Find(word[1]) != null)
 			Find(word[1]).position = new Vector3(float.Parse(word[2], CultureInfo.InvariantCulture),
 				float.Parse(word[3], CultureInfo.InvariantCulture), float.Parse(word[4], CultureInfo.InvariantCulture));
 		else if (line == "show")
@@ -168,7 +168,7 @@ public class Scene {
 	}
 	
 	public static Transform Find (string name) {
-		return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().First(t => t.name == name);
+		return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().FirstOrDefault(t => t.name == name);
 	}
 	
 	void Show () {

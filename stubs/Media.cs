@@ -44,14 +44,14 @@ namespace UnityEngine {
 	public class AnimationState {
 		internal AnimationClip clip;
 		internal float start;
-		internal bool playing;
 		
+		public bool enabled; // Host: set by Play, cleared when another clip plays
 		public float speed = 1;
 		
 		public float length { get { return clip.length; } }
 		
 		// The playhead: 0 when Play starts the clip, then it runs at speed.
-		public float time { get { return playing ? (Time.time - start) * speed : 0; } }
+		public float time { get { return enabled ? (Time.time - start) * speed : 0; } }
 	}
 	
 	public class Animation : Behaviour {
@@ -65,19 +65,14 @@ namespace UnityEngine {
 		
 		public void Play (string animation) {
 			foreach (AnimationState state in states.Values)
-				state.playing = false;
-			this[animation].playing = true;
+				state.enabled = false;
+			this[animation].enabled = true;
 			this[animation].start = Time.time;
 		}
 		
 		// Host: the clips that a level gives the model.
 		public void AddClip (AnimationClip clip, string newName) {
 			states[newName] = new AnimationState { clip = clip };
-		}
-		
-		// Host: whether that clip was the last played and has not run its length.
-		public bool IsPlaying (string name) {
-			return this[name] != null && this[name].playing && this[name].time < this[name].length;
 		}
 	}
 }

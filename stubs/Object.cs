@@ -41,8 +41,8 @@ namespace UnityEngine {
 		public GameObject gameObject;
 		
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+		public string tag { get { return gameObject.tag; } }
+		public override string name { get { return gameObject.name; } }
 		public Rigidbody rigidbody { get { return GetComponent(typeof(Rigidbody)) as Rigidbody; } }
 		public Collider collider { get { return GetComponent(typeof(Collider)) as Collider; } }
 		public AudioSource audio { get { return GetComponent(typeof(AudioSource)) as AudioSource; } }

@@ -39,14 +39,8 @@ namespace UnityEngine {
 			Send("LateUpdate");
 			GUI.boxes.Clear();
 			Send("OnGUI");
-			foreach (Object obj in doomed) {
-				if (obj is GameObject)
-					((GameObject)obj).Remove();
-				else if (obj is Component) {
-					obj.destroyed = true;
-					((Component)obj).gameObject.components.Remove((Component)obj);
-				}
-			}
+			foreach (GameObject obj in doomed)
+				obj.Remove();
 			doomed.Clear();
 		}
 		

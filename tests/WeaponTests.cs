@@ -99,7 +99,7 @@ public class WeaponTests {
 		Renderer model = (Renderer)s.Gun.gunModel.GetComponent(typeof(Renderer));
 		Assert.True(s.Gun.gunActive && model.enabled);
 		Assert.False(s.Gun.Muzzle.enabled);
-		Assert.True(s.Gun.gunModel.animation.IsPlaying("unholster"));
+		Assert.True(s.Gun.gunModel.animation["unholster"].enabled);
 		s.Command("pause");
 		s.Command("Fire1");
 		Assert.Equal(20, s.Gun.clipcount);
@@ -124,7 +124,7 @@ public class WeaponTests {
 		Scene s = Play("select knife", "wait 0.5", "move Enemy 0 0.5 1.2", "wait 0.5");
 		Assert.Equal(0, s.Enemy.damage);
 		s.Command("Fire1");
-		Assert.True(s.Knife.animator.animation.IsPlaying("stab"));
+		Assert.True(s.Knife.animator.animation["stab"].enabled);
 		Assert.Equal(2, s.Knife.animator.animation["stab"].speed);
 		s.Command("wait 0.5");
 		Assert.Equal(30, s.Enemy.damage);
@@ -214,11 +214,11 @@ public class WeaponTests {
 		Scene s = Play("select gun", "wait 0.7", "Fire1");
 		Animation clips = s.Gun.gunModel.animation;
 		GunBobber bobber = (GunBobber)s.Gun.gunModel.GetComponent(typeof(GunBobber));
-		Assert.True(clips.IsPlaying("shoot"));
+		Assert.True(clips["shoot"].enabled);
 		s.Command("wait 0.5");
 		s.Command("Reload");
 		s.Command("");
-		Assert.True(clips.IsPlaying("reload") && !bobber.enabled);
+		Assert.True(clips["reload"].enabled && !bobber.enabled);
 		s.Command("wait 0.45");
 		Assert.False(bobber.enabled);
 		s.Command("wait 0.1");
