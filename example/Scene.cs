@@ -61,7 +61,7 @@ public class Scene {
 		
 		GameObject launcher = Make("Launcher", camera.transform, -0.25f, -0.2f, 0.3f);
 		Launcher = launcher.AddComponent<RayExplosiveLauncher>();
-		Launcher.Poser = launcher.AddComponent<GunPoser>();
+		launcher.AddComponent<GunPoser>();
 		launcher.AddComponent<Renderer>();
 		Launcher.ThrowPos = Make("ThrowPos", launcher.transform, 0, 0, 0.5f).transform;
 		Launcher.Speed = 30;

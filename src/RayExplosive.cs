@@ -47,10 +47,10 @@ public class RayExplosive : MonoBehaviour
 			GameObject obj = (GameObject) Instantiate ( Explosion, transform.position, transform.rotation );
 		}
 		if ( Mode == nadeType.smoke && Smoke ) {	
-			// Random.Range with int arguments excludes the max, so the offset is always (-1 or 0,
-			// 0, -1 or 0); all ten puffs then spawn at that one position.
-			Vector3 pos = transform.position + new Vector3 ( UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(0, 1), UnityEngine.Random.Range(-1, 1) );
+			// Each of the ten puffs spawns at its own random offset of up to 1 unit around the
+			// charge, above it in y.
 			for (int i=0; i<10; i++){
+				Vector3 pos = transform.position + new Vector3 ( UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(-1f, 1f) );
 				GameObject smoke = (GameObject) Instantiate ( Smoke, pos, transform.rotation );
 			}
 		}

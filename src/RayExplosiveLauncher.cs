@@ -23,8 +23,8 @@ public class RayExplosiveLauncher : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		deselectWeapon ();
 		Poser = (GunPoser) GetComponent ( typeof(GunPoser) );
+		deselectWeapon ();
 		Power = MinSpeed;
 		count = counts[i];
 	}
@@ -52,6 +52,7 @@ public class RayExplosiveLauncher : MonoBehaviour
 	{
 		// With nothing left in the slot, no charge is thrown, but power still resets.
 		if (count > 0) {
+			int slot = i;
 			throwing = true;
 			Vector3 pos = ThrowPos.transform.position + new Vector3 (0, 0, 0.01f);
 			Rigidbody release = ( Rigidbody ) Instantiate(explosive[i], pos, ThrowPos.transform.rotation);
@@ -59,7 +60,7 @@ public class RayExplosiveLauncher : MonoBehaviour
 			yield return new WaitForSeconds(ThrowRate);
 			// The count drops only after the ThrowRate delay, so the on-screen count lags behind
 			// the throw.
-			if ( !neverEmpty )counts[i] = counts[i] - 1;
+			if ( !neverEmpty )counts[slot] = counts[slot] - 1;
 		}
 		// Power drops back to MinSpeed after every release, so each throw starts charging from
 		// scratch.

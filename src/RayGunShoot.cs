@@ -112,10 +112,10 @@ public class RayGunShoot : MonoBehaviour {
 		
 		setRecoil = recoilRate;
 		
-		// A spawn point left at the world origin gets a default offset so casings do not appear at
-		// the origin.
+		// A spawn point left at the world origin gets a default offset from the gun so casings do
+		// not appear at the origin.
 		if(CasingSpawn.gameObject.transform.position == UnityEngine.Vector3.zero)
-			CasingSpawn.transform.position = new UnityEngine.Vector3(0.4f, -0.05f, -0.4f);
+			CasingSpawn.transform.position = myTransform.position + myTransform.TransformDirection(new UnityEngine.Vector3(0.4f, -0.05f, -0.4f));
 	}
 	
 	public void Update () {
@@ -159,6 +159,7 @@ public class RayGunShoot : MonoBehaviour {
 				else if(Mode == gunTypes.auto) {
 					if(UnityEngine.Input.GetButton("Fire1")) {
 						if(BuckShot && clipcount > 0) {
+							CreateCasing();
 							for(int b = 0; b < Bucks; b++) {
 								StartCoroutine(Fire());
 							}
@@ -395,8 +396,8 @@ public class RayGunShoot : MonoBehaviour {
 	}
 	
 	public System.Collections.IEnumerator Reload () {
-			// With no reserve the clip is left as it is, and reloading is cleared so the gun is
-			// not stuck after an empty-clip shot.
+			// With no reserve the clip is left as it is, and reloading and the poser's hold are
+			// cleared so the gun is not stuck after an empty-clip shot.
 			if(roundz > 0) {
 				reloading = true;
 				shooting = false;
@@ -459,8 +460,11 @@ public class RayGunShoot : MonoBehaviour {
 				reloading = false;
 				Poser.reloading = false;
 			}
-			else
+			else {
 				reloading = false;
+				if(Poser)
+					Poser.reloading = false;
+			}
 	}
 	
 	/// <summary>
@@ -523,7 +527,7 @@ public class RayGunShoot : MonoBehaviour {
 		}
 		else if(!smartAmmo && !reloading) {
 			for(int i = 0; i < ammo; i++)
-				if(roundz < maxRounds + 1)
+				if(roundz < maxRounds)
 					roundz++;
 		}
 	}

@@ -116,11 +116,6 @@ namespace UnityEngine {
 	public static class Random {
 		static System.Random source = new System.Random();
 		
-		// The max is excluded.
-		public static int Range (int min, int max) {
-			return source.Next(min, max);
-		}
-		
 		// The max is included.
 		public static float Range (float min, float max) {
 			return min + (max - min) * (float)(source.Next(0x1000001) / (double)0x1000000);

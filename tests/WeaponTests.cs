@@ -225,8 +225,8 @@ public class WeaponTests {
 		Assert.True(bobber.enabled);
 	}
 	
-	// The rules: the comments' own numbers for the plain and the smart reload, and the shot on an
-	// empty clip that reloads 0.8 s later.
+	// The rules: the comments' own numbers for the plain and the smart reload, the shot on an
+	// empty clip that reloads 0.8 s later, and one with no reserve that lets the poser go.
 	[Fact]
 	public void ReloadRules () {
 		Scene s = Play("select gun", "wait 0.5");
@@ -250,6 +250,11 @@ public class WeaponTests {
 		Assert.Equal(0, s.Gun.clipcount);
 		s.Command("wait 0.2");
 		Assert.Equal(new Vector2(45, 20), s.Gun.ReturnStats());
+		s.Gun.roundz = 0;
+		s.Gun.clipcount = 0;
+		s.Command("Fire1");
+		s.Command("wait 1");
+		Assert.False(((GunPoser)s.Gun.GetComponent(typeof(GunPoser))).reloading);
 	}
 	
 	[Fact]
@@ -264,7 +269,7 @@ public class WeaponTests {
 		Assert.Equal(new Vector2(85, 18), s.Gun.ReturnStats());
 		s.Gun.smartAmmo = false;
 		s.Command("ammo 500");
-		Assert.Equal(s.Gun.maxRounds + 1, s.Gun.roundz);
+		Assert.Equal(s.Gun.maxRounds, s.Gun.roundz);
 	}
 	
 	[Fact]
