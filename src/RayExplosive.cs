@@ -43,14 +43,14 @@ public class RayExplosive : MonoBehaviour
 	public virtual void Explode()
 	{
 		if ( Mode != nadeType.smoke ) {
-			GameObject obj = (GameObject) Instantiate ( Explosion, transform.position, transform.rotation );
+			Instantiate ( Explosion, transform.position, transform.rotation );
 		}
 		if ( Mode == nadeType.smoke && Smoke ) {	
 			// Each of the ten puffs spawns at its own random offset of up to 1 unit around the
 			// charge, above it in y.
 			for (int i=0; i<10; i++){
 				Vector3 pos = transform.position + new Vector3 ( UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(-1f, 1f) );
-				GameObject smoke = (GameObject) Instantiate ( Smoke, pos, transform.rotation );
+				Instantiate ( Smoke, pos, transform.rotation );
 			}
 		}
 		Kill ();

@@ -18,7 +18,7 @@ public class RayGunMelee : MonoBehaviour {
 	public GameObject Dirt;
 	
 	public virtual void Awake () {
-		 Poser = transform.GetComponent(typeof(GunPoser)) as GunPoser;;
+		 Poser = transform.GetComponent(typeof(GunPoser)) as GunPoser;
 		gameObject.AddComponent("AudioSource");
 		gameObject.layer=3;
 	}
@@ -52,13 +52,13 @@ public class RayGunMelee : MonoBehaviour {
 			if(striking){
 				colide.collider.SendMessageUpwards("ApplyDamage",Damage, SendMessageOptions.DontRequireReceiver);
 				colide.collider.SendMessageUpwards("Point",Vector3.zero, SendMessageOptions.DontRequireReceiver);
-				GameObject spark =(GameObject)Instantiate(Blood, transform.position, transform.rotation);
+				Instantiate(Blood, transform.position, transform.rotation);
 			}
 				
 		}else if(colide.collider.CompareTag("Level")){
 			if(striking){
 				
-				GameObject spark =(GameObject)Instantiate(Spark, transform.position, transform.rotation);
+				Instantiate(Spark, transform.position, transform.rotation);
 			}
 		}
 	}

@@ -87,9 +87,7 @@ public class RayGunShoot : MonoBehaviour {
 	public UnityEngine.Vector2 ReturnStats () {
 		
 		// x holds the reserve rounds and y the rounds in the clip.
-		UnityEngine.Vector2 Stats = new UnityEngine.Vector2(roundz, clipcount);
-		
-		return Stats;
+		return new UnityEngine.Vector2(roundz, clipcount);
 	}
 	
 	public void Start () {
@@ -318,15 +316,15 @@ public class RayGunShoot : MonoBehaviour {
 		shooting = true;
 		
 		UnityEngine.Vector3 direction = Spread(actualSpread);
-      	UnityEngine.RaycastHit hit = new UnityEngine.RaycastHit();
-      	if ( UnityEngine.Physics.Raycast(transform.position, direction, out hit, (float)range) ) {         
+      	UnityEngine.RaycastHit hit;
+      	if ( UnityEngine.Physics.Raycast(transform.position, direction, out hit, range) ) {         
          	UnityEngine.Quaternion rotation = UnityEngine.Quaternion.FromToRotation(UnityEngine.Vector3.up, hit.normal);
 
          	if (hit.collider.CompareTag("Enemy") )
 				hit.collider.SendMessage("ApplyDamage", Damage, UnityEngine.SendMessageOptions.DontRequireReceiver);
          	
          	if (hit.rigidbody)
-				hit.rigidbody.AddForceAtPosition(transform.forward* (float)force*4,hit.point);
+				hit.rigidbody.AddForceAtPosition(transform.forward*force*4,hit.point);
          	
          	if (hit.collider.CompareTag("Level")) {
          		if(BulletHole) {
@@ -370,8 +368,7 @@ public class RayGunShoot : MonoBehaviour {
 	
 	public void CreateCasing () {
 		if(Casing) {
-			UnityEngine.Rigidbody casing = null;
-			casing = (UnityEngine.Rigidbody)UnityEngine.Object.Instantiate(Casing, CasingSpawn.transform.position, CasingSpawn.transform.rotation);
+			UnityEngine.Rigidbody casing = (UnityEngine.Rigidbody)UnityEngine.Object.Instantiate(Casing, CasingSpawn.transform.position, CasingSpawn.transform.rotation);
 			casing.gameObject.collider.isTrigger = true;
 			casing.AddForce(new UnityEngine.Vector3(UnityEngine.Random.Range(0.4f, 0.6f), UnityEngine.Random.Range(-0.6f, 0.4f), UnityEngine.Random.Range(-0.4f, -0.6f)));
 		}
@@ -542,7 +539,7 @@ public class RayGunShoot : MonoBehaviour {
 		yield return new UnityEngine.WaitForSeconds(0.1f);
 		
 		for(int x = 0; x < Guns.Length; x++)
-			if(((UnityEngine.Renderer)Guns[x]).name != "Muzzle")
+			if(Guns[x].name != "Muzzle")
 				((UnityEngine.Renderer)Guns[x]).enabled = true;
 		
 		if(Poser)
