@@ -7,7 +7,7 @@ using UnityEngine;
 public class RayExplosiveLauncher : MonoBehaviour
 {
 	public Rigidbody[] explosive;
-	int i;
+	int selected;
 	public int[] counts;
 	int count;
 	public bool neverEmpty;
@@ -25,12 +25,12 @@ public class RayExplosiveLauncher : MonoBehaviour
 		Poser = (GunPoser) GetComponent ( typeof(GunPoser) );
 		deselectWeapon ();
 		Power = MinSpeed;
-		count = counts[i];
+		count = counts[selected];
 	}
 
 	public virtual void Update()
 	{
-		count = counts[i];
+		count = counts[selected];
 		if ( gunActive ) {
 			if ( Input.GetButton("Fire1") ) {
 				// Charging adds MinSpeed*5 per second until Power reaches Speed; with MinSpeed 5
@@ -41,8 +41,8 @@ public class RayExplosiveLauncher : MonoBehaviour
 			if (Input.GetKeyDown("x")) {
 				// Pressing x cycles through explosive types and wraps back to 0 after the last
 				// one.
-				if ( i+1 <= explosive.Length-1 )	i++;
-				else if ( i+1 > explosive.Length-1 )i = 0;
+				if ( selected+1 <= explosive.Length-1 )	selected++;
+				else if ( selected+1 > explosive.Length-1 )selected = 0;
 			}
 		}
 	}
@@ -51,10 +51,10 @@ public class RayExplosiveLauncher : MonoBehaviour
 	{
 		// With nothing left in the slot, no charge is thrown, but power still resets.
 		if (count > 0) {
-			int slot = i;
+			int slot = selected;
 			throwing = true;
 			Vector3 pos = ThrowPos.transform.position + new Vector3 (0, 0, 0.01f);
-			Rigidbody release = ( Rigidbody ) Instantiate(explosive[i], pos, ThrowPos.transform.rotation);
+			Rigidbody release = ( Rigidbody ) Instantiate(explosive[selected], pos, ThrowPos.transform.rotation);
 			release.velocity = transform.forward * Power;
 			yield return new WaitForSeconds(ThrowRate);
 			// The count drops only after the ThrowRate delay, so the on-screen count lags behind
@@ -72,8 +72,8 @@ public class RayExplosiveLauncher : MonoBehaviour
 		gunActive = true;
 		Poser.enabled = true;
 		yield return new WaitForSeconds(0.2f);
-		Component[] gos = GetComponentsInChildren(typeof(Renderer));
-		foreach (Renderer ua in gos) ua.enabled = true;
+		Component[] Guns = GetComponentsInChildren(typeof(Renderer));
+		foreach (Renderer someGun in Guns) someGun.enabled = true;
 		gunActive = true;
 	}
 
@@ -81,8 +81,8 @@ public class RayExplosiveLauncher : MonoBehaviour
 	{
 		gunActive = false;
 		Poser.enabled = false;
-		Component[] gos = GetComponentsInChildren(typeof(Renderer));
-		foreach (Renderer ua in gos) ua.enabled = false;
+		Component[] Guns = GetComponentsInChildren(typeof(Renderer));
+		foreach (Renderer someGun in Guns) someGun.enabled = false;
 	}
 
 	public virtual void Paused()
@@ -102,8 +102,8 @@ public class RayExplosiveLauncher : MonoBehaviour
 			// The power bar's width is Power*2 pixels, so a Speed of 50 gives a bar of up to 100
 			// pixels.
 			GUI.Box(new Rect(Screen.width - 150, Screen.height - 60, Power*2, 20), new GUIContent(""));
-			GUI.Box(new Rect(Screen.width - 190, Screen.height - 60, 30, 20), new GUIContent("" + (i+1)));
-			GUI.Box(new Rect(50, Screen.height - 30, 100, 20), new GUIContent(explosive[i].name));
+			GUI.Box(new Rect(Screen.width - 190, Screen.height - 60, 30, 20), new GUIContent("" + (selected+1)));
+			GUI.Box(new Rect(50, Screen.height - 30, 100, 20), new GUIContent(explosive[selected].name));
 		}
 		// The count is drawn even while the weapon is inactive.
 		GUI.Box(new Rect(Screen.width-190, Screen.height - 24.5f, 100, 20), new GUIContent("Count:   " + count ));

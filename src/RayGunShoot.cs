@@ -4,7 +4,7 @@ using UnityEngine;
 [System.Serializable]
 public class RayGunShoot : MonoBehaviour {
 	
-	private int i;
+	private int modeIndex;
 	private UnityEngine.Transform myTransform;
 	
 
@@ -81,7 +81,7 @@ public class RayGunShoot : MonoBehaviour {
 	private bool Running = false;
 	private bool Aiming = false;
 	
-	private UnityEngine.GameObject mcra;
+	private UnityEngine.GameObject mainCamera;
 	private RayCrossHair crossHair;
 	
 	public UnityEngine.Vector2 ReturnStats () {
@@ -94,10 +94,10 @@ public class RayGunShoot : MonoBehaviour {
 		myTransform = transform;
 		gunActive = false;
 		Muzzle.enabled = false;
-		Mode = Modes[i];
+		Mode = Modes[modeIndex];
 		clipcount = count;
 		roundz = rounds;
-		mcra = GameObject.FindWithTag("MainCamera");
+		mainCamera = GameObject.FindWithTag("MainCamera");
 		
 		OriginalPos = myTransform.localPosition;
 		
@@ -190,9 +190,9 @@ public class RayGunShoot : MonoBehaviour {
             		ModeSwitch();
             	
             	if( gunModel ) {
-	            	float yRot = UnityEngine.Mathf.Lerp(gunModel.localRotation.x, 0, UnityEngine.Time.deltaTime*10);
+	            	float xRot = UnityEngine.Mathf.Lerp(gunModel.localRotation.x, 0, UnityEngine.Time.deltaTime*10);
 					UnityEngine.Quaternion rot = gunModel.localRotation;
-					rot.x = yRot;
+					rot.x = xRot;
 					gunModel.localRotation = rot;
             	}
 			}
@@ -216,19 +216,19 @@ public class RayGunShoot : MonoBehaviour {
 			
 			if(coilUp) {
 				if(!UnityEngine.Input.GetButton("Run"))
-					((MouseLook)mcra.GetComponent("MouseLook")).rotationY = ((MouseLook)mcra.GetComponent("MouseLook")).rotationY + recoilRate * UnityEngine.Time.deltaTime * 25;
+					((MouseLook)mainCamera.GetComponent("MouseLook")).rotationY = ((MouseLook)mainCamera.GetComponent("MouseLook")).rotationY + recoilRate * UnityEngine.Time.deltaTime * 25;
    				
    				if( gunModel ) {
-					float yRot = UnityEngine.Mathf.Lerp(gunModel.localRotation.x, recoilRot, UnityEngine.Time.deltaTime*10);
+					float xRot = UnityEngine.Mathf.Lerp(gunModel.localRotation.x, recoilRot, UnityEngine.Time.deltaTime*10);
 					UnityEngine.Quaternion rot = gunModel.localRotation;
-					rot.x = yRot;
+					rot.x = xRot;
 					gunModel.localRotation = rot;
 				}
    				
 				float xp = UnityEngine.Mathf.Lerp(-(gunModel.transform.localPosition.x), UnityEngine.Random.Range(-0.3f, 0.3f), UnityEngine.Time.deltaTime*0.5f);
-				UnityEngine.Vector3 pos = mcra.transform.localPosition;
+				UnityEngine.Vector3 pos = mainCamera.transform.localPosition;
 				pos.x = xp;
-				mcra.transform.localPosition = pos;
+				mainCamera.transform.localPosition = pos;
 				
 				xp = gunModel.transform.localPosition.x + UnityEngine.Random.Range(-0.05f, 0.05f)*UnityEngine.Time.deltaTime*2;
 				pos = gunModel.transform.localPosition;
@@ -242,7 +242,7 @@ public class RayGunShoot : MonoBehaviour {
 				if(recoilRate > 0.5f)
 					rate = recoilRate/2;
 				
-				((MouseLook)mcra.GetComponent("MouseLook")).rotationY = ((MouseLook)mcra.GetComponent("MouseLook")).rotationY - rate * UnityEngine.Time.deltaTime * 5;
+				((MouseLook)mainCamera.GetComponent("MouseLook")).rotationY = ((MouseLook)mainCamera.GetComponent("MouseLook")).rotationY - rate * UnityEngine.Time.deltaTime * 5;
 			}
 		}
 		
@@ -277,12 +277,12 @@ public class RayGunShoot : MonoBehaviour {
 	
 	public void ModeSwitch () {
 		// Cycles through Modes and wraps to the first. With three modes the index runs 0, 1, 2, 0.
-		if(i + 1 <= Modes.Length - 1)
-			i++;
-		else if(i + 1 > Modes.Length - 1)
-			i = 0;
+		if(modeIndex + 1 <= Modes.Length - 1)
+			modeIndex++;
+		else if(modeIndex + 1 > Modes.Length - 1)
+			modeIndex = 0;
 		
-		Mode = Modes[i];
+		Mode = Modes[modeIndex];
 	}
 	
 	public System.Collections.IEnumerator Burst () {
