@@ -56,38 +56,38 @@ public class RayExplosive : MonoBehaviour
 		Kill ();
 	}
 	
-	public virtual void OnTriggerEnter ( Collider collision )
+	public virtual void OnTriggerEnter ( Collider other )
 	{
 		// Any charge caught by a blast trigger explodes too, so one explosion can chain into
 		// others.
-		if ( collision.gameObject.tag == "Explosion" ) Explode ();
+		if ( other.gameObject.tag == "Explosion" ) Explode ();
 		if ( Mode == nadeType.proxMine ) {
-			if ( collision.gameObject.tag == "Enemy" ) Explode ();
+			if ( other.gameObject.tag == "Enemy" ) Explode ();
 		} else audio.PlayOneShot(hitSound);
 	}
 
-	public virtual void OnCollisionStay( Collision colide )
+	public virtual void OnCollisionStay( Collision collision )
 	{
 		// Sticky charges stay on anything except blasts, the player and level geometry, and ride
 		// along with the object they hit.
-		if ( colide.gameObject.tag != "Explosion" 
-			 && colide.gameObject.tag != "Player"
+		if ( collision.gameObject.tag != "Explosion" 
+			 && collision.gameObject.tag != "Player"
 			 && sticky
-			 && colide.transform.tag != "Level" ) { 
-			transform.position = colide.contacts[0].point; 
-			transform.parent = colide.transform; 
+			 && collision.transform.tag != "Level" ) { 
+			transform.position = collision.contacts[0].point; 
+			transform.parent = collision.transform; 
 			transform.rigidbody.velocity = Vector3.zero; 
 			transform.rigidbody.freezeRotation = true; 
 			transform.rigidbody.useGravity = false; 
 			// Ignoring the carrier's collider keeps the attached charge from being pushed off it
 			// by further contacts.
-			Physics.IgnoreCollision(transform.collider, colide.transform.collider);
+			Physics.IgnoreCollision(transform.collider, collision.transform.collider);
 		}	
 	}
 
-	public virtual void OnCollisionEnter ( Collision colide )
+	public virtual void OnCollisionEnter ( Collision collision )
 	{
-		if ( colide.gameObject.tag != "Player" && Mode == nadeType.Impact ) Explode ();
+		if ( collision.gameObject.tag != "Player" && Mode == nadeType.Impact ) Explode ();
 	}
 
 	public virtual void Kill()

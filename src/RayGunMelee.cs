@@ -47,15 +47,15 @@ public class RayGunMelee : MonoBehaviour {
 	/// Hits only land during that window; an enemy staying inside the trigger takes Damage and
 	/// spawns Blood on every physics step until striking clears.
 	/// </summary>
-	public virtual void OnTriggerStay (Collider colide){
-		if(colide.collider.CompareTag("Enemy")){
+	public virtual void OnTriggerStay (Collider other){
+		if(other.collider.CompareTag("Enemy")){
 			if(striking){
-				colide.collider.SendMessageUpwards("ApplyDamage",Damage, SendMessageOptions.DontRequireReceiver);
-				colide.collider.SendMessageUpwards("Point",Vector3.zero, SendMessageOptions.DontRequireReceiver);
+				other.collider.SendMessageUpwards("ApplyDamage",Damage, SendMessageOptions.DontRequireReceiver);
+				other.collider.SendMessageUpwards("Point",Vector3.zero, SendMessageOptions.DontRequireReceiver);
 				Instantiate(Blood, transform.position, transform.rotation);
 			}
 				
-		}else if(colide.collider.CompareTag("Level")){
+		}else if(other.collider.CompareTag("Level")){
 			if(striking){
 				
 				Instantiate(Spark, transform.position, transform.rotation);
